@@ -1,0 +1,8 @@
+public enum AngelCrosshairDifficulty
+{
+    Disabled,
+    Low,
+    Normal,
+    Hell,
+    Hellish
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BGMSetter : MonoBehaviour
+{
+    public AudioClip clip;
+
+    public void SetBGM()
+    {
+        BGMManager.Instance.PlayClip(clip);
+    }
+}
