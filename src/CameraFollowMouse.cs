@@ -78,9 +78,11 @@ public class CameraFollowMouse : MonoBehaviour
                 // Turns the tilt into a screen pixel position, so the mouse code below handles
                 // both inputs. A zero tilt lands on the screen centre.
                 pos = new Vector2(v.x * cw + cw, v.y * ch + ch);
-                // When the raw Euler vector, measured against the pending reference, reaches
-                // forceResetAngle, the reference eases to the current attitude over one second.
-                if ((targetReferenceRotation * deviceAttitude).eulerAngles.magnitude >= forceResetAngle)
+                // When the Euler vector, measured against the pending reference and shifted into
+                // -180 to 180, reaches forceResetAngle, the reference eases to the current attitude
+                // over one second.
+                var r = (targetReferenceRotation * deviceAttitude).eulerAngles;
+                if (new Vector3((r.x + 180f) % 360 - 180f, (r.y + 180f) % 360 - 180f, (r.z + 180f) % 360 - 180f).magnitude >= forceResetAngle)
                 {
                     // The start rotation is captured so the lerp always runs from a fixed value,
                     // not from the one it rewrites each frame.

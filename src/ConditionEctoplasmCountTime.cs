@@ -13,7 +13,7 @@ public class ConditionEctoplasmCountTime : VictoryConditionBase, ITimeLimitedObj
 	public float RemainingTime => timeLimit - currentTime;
 	
 	public ConditionEctoplasmCountTime(){
-		objectiveString = "Collect {0} ectoplasms !\n\nRemaining time : {1}:{2}";
+		objectiveString = "Collect {0} ectoplasms !\n\nRemaining time : {1}:{2:00}";
 	}
 	
 	public override void Init(){
@@ -39,8 +39,8 @@ public class ConditionEctoplasmCountTime : VictoryConditionBase, ITimeLimitedObj
 	}
 	
 	public override string GetObectiveString(){
-		// Clamped at zero so the last frame's overshoot never shows as negative. Seconds are not
-		// zero-padded, so 65 s reads "1:5".
+		// Clamped at zero so the last frame's overshoot never shows as negative. Seconds are
+		// zero-padded, so 65 s reads "1:05".
 		TimeSpan timeSpan = TimeSpan.FromSeconds(Mathf.Max(0f, timeLimit - currentTime));
 		
 		return string.Format(objectiveString, requiredAmount, timeSpan.Minutes, timeSpan.Seconds);

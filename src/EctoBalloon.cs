@@ -53,9 +53,9 @@ public class EctoBalloon : MonoBehaviour
         killTimer = UnityEngine.Random.Range(minKillTimer, maxKillTimer);
         camera = LevelManager.Instance.mainCamera;
 
-        bounds = new Bounds();
+        bounds = new Bounds(transform.position, Vector3.zero);
 
-        // Bounds start at the origin with zero size, so Encapsulate grows them from there; only
+        // Bounds start at the balloon with zero size, so Encapsulate grows them from there; only
         // extents are read later, never the center.
         Collider2D[] colliders = new Collider2D[Rigidbody.attachedColliderCount];
         Rigidbody.GetAttachedColliders(colliders);

@@ -4,12 +4,12 @@ using UnityEngine;
 
 public static class Vector2Utility{
 	/// <summary>
-	/// Rotates by angle degrees counter-clockwise and always returns a unit vector, so the input
-	/// length is lost. For example, (2,0) rotated 90 gives (0,1).
+	/// Rotates by angle degrees counter-clockwise and keeps the input length. For example, (2,0)
+	/// rotated 90 gives (0,2).
 	/// </summary>
 	public static Vector2 Rotate(Vector2 vec, float angle){
 		var a = (Mathf.Atan2(vec.y, vec.x) * 180 / Mathf.PI + angle) * Mathf.PI / 180;
 		var res = new Vector2(Mathf.Cos(a), Mathf.Sin(a));
-		return res.normalized;
+		return res * vec.magnitude;
 	}
 }

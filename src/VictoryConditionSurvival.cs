@@ -14,7 +14,7 @@ public class VictoryConditionSurvival : VictoryConditionBase, ITimeLimitedObject
 	public float RemainingTime => timeObjective - currentTime;
 	
 	public VictoryConditionSurvival(){
-		objectiveString = "Have {0} ghosts alive at the timer's end !\n\nRemaining time : {1}:{2}";
+		objectiveString = "Have {0} ghosts alive at the timer's end !\n\nRemaining time : {1}:{2:00}";
 	}
 	
 	public override void Init(){

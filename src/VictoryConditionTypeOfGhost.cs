@@ -8,9 +8,11 @@ public class VictoryConditionTypeOfGhost : VictoryConditionBase{
 	public string ghostEntityName = "GhostBoy";
 	
 	public VictoryConditionTypeOfGhost(){
-		// Built from the initializer values when constructed, so later changes to the two fields
-		// do not change this text.
-		objectiveString = $"Have at least {requiredNumberOfGhostType} {ghostEntityName} ghosts !";
+		objectiveString = "Have at least {0} {1} ghosts !";
+	}
+	
+	public override string GetObectiveString(){
+		return string.Format(objectiveString, requiredNumberOfGhostType, ghostEntityName);
 	}
 	
 	public override VictoryStatus CheckVictory(){
