@@ -73,7 +73,7 @@ public class GameFlowTests : TestBase
     public void IntroDialogueRunsBeforeTheGame()
     {
         Start();
-        GM.LoadLevel(Scenes.Levels.levels[1]);
+        Press("Play2"); // UIMainMenu.PlayLevel(1)
         Seconds(2f);
         Assert.Equal(Loading, GM.CurrentGameState);
         Seconds(0.5f);

@@ -149,7 +149,9 @@ public class ScreenTests : TestBase
         Assert.Equal(1f, Alpha("Alert15"));
         Assert.Equal(1.25f, BGMManager.Instance.GetComponent<AudioSource>().pitch);
 
-        Start(0);
+        GM.LoadLevel(Scenes.Levels.levels[0], false);
+        Frames(1);
+        Assert.Equal(1f, BGMManager.Instance.GetComponent<AudioSource>().pitch); // a new clip plays at normal pitch
         alerts = Find<UISurvivalAlerts>("SurvivalAlerts");
         Assert.Equal(0f, alerts.GetComponent<CanvasGroup>().alpha);
         Assert.False(alerts.enabled);
