@@ -34,8 +34,9 @@ while ((line = Console.ReadLine()) != null)
             break;
         case "key": Input.PressKey(Enum.Parse<KeyCode>(p[1])); break;
         case "press":
-            var button = GameObject.Find(string.Join(" ", p.Skip(1)))?.GetComponent<Button>();
-            if (button == null) Console.WriteLine($"no button named {string.Join(" ", p.Skip(1))}");
+            string name = string.Join(" ", p.Skip(1));
+            var button = GameObject.Find(name)?.GetComponent<Button>();
+            if (button == null) Console.WriteLine($"no button named {name}");
             button?.OnPointerClick(new PointerEventData());
             break;
         case "dialogue": Object.FindObjectsOfType<DialogueRunner>().FirstOrDefault()?.Stop(); break;

@@ -55,8 +55,7 @@ public static class Scenes
             g.layer = GhostLayer;
             g.GetComponent<Entity>().name = name;
             g.GetComponent<DragScaleFeedback>().target = g.transform;
-            var e = new InteractionEntity { name = name, entityName = name, ghostPrefab = g.GetComponent<GhostPawn>(), spawnCost = cost, ghostUIImage = new Sprite() };
-            return e;
+            return new InteractionEntity { name = name, entityName = name, ghostPrefab = g.GetComponent<GhostPawn>(), spawnCost = cost, ghostUIImage = new Sprite() };
         }
         Ghosts = new InteractionDatabase { interactions = { Ghost("GhostBoy", 50), Ghost("GhostGirl", 100) } };
         InteractionEntity boy = Ghosts.interactions[0], girl = Ghosts.interactions[1];

@@ -50,11 +50,9 @@ namespace UnityEngine
         /// <summary>A prefab: an object outside every scene, which only Instantiate copies.</summary>
         public static GameObject Prefab(string name, params Type[] components)
         {
-            building++;
             var go = new GameObject(name);
             roots.Remove(go);
             go.prefab = true;
-            building--;
             foreach (Type t in components) go.AddComponent(t);
             return go;
         }
@@ -87,7 +85,7 @@ namespace UnityEngine
             foreach (MonoBehaviour m in all)
                 if (Running(m) && !m.started) { m.started = true; Call(m, "Start"); }
             Each(all, "Update", m => m.started);
-            foreach (var timer in timers.Where(t => now + 1e-6 >= t.at).ToList())
+            foreach (var timer in timers.Where(t => Due(t.at)).ToList())
             {
                 timers.Remove(timer);
                 timer.resume();
@@ -107,13 +105,16 @@ namespace UnityEngine
                 op.progress = 1f;
                 op.isDone = true;
             }
-            foreach (var d in doomed.Where(d => now + 1e-6 >= d.at).ToList())
+            foreach (var d in doomed.Where(d => Due(d.at)).ToList())
             {
                 doomed.Remove(d);
                 DestroyNow(d.obj);
             }
             Input.down.Clear();
         }
+
+        // Frame times add up in steps of 1/60, so a wait ends on the frame that reaches it.
+        internal static bool Due(double at) => now + 1e-6 >= at;
 
         static bool Running(MonoBehaviour m) => m.enabled && m.gameObject.live;
 
@@ -196,9 +197,7 @@ namespace UnityEngine
             if (original is Material material) return new Material(material);
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject source = (original as GameObject) ?? ((Component)original).gameObject;
-            building++;
             GameObject copy = Clone(source, parent, map);
-            building--;
             copy.name = source.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
@@ -281,7 +280,7 @@ namespace UnityEngine
 
         internal bool Ready() => wait switch
         {
-            WaitForSeconds _ => Engine.now + 1e-6 >= until,
+            WaitForSeconds _ => Engine.Due(until),
             AsyncOperation op => op.isDone,
             _ => true,
         };

@@ -114,7 +114,10 @@ namespace UnityEngine.EventSystems
         static T[] Handlers<T>(GameObject target)
         {
             for (Transform t = target?.transform; t != null; t = t.parent)
-                if (t.GetComponents<T>().Length > 0) return t.GetComponents<T>();
+            {
+                T[] handlers = t.GetComponents<T>();
+                if (handlers.Length > 0) return handlers;
+            }
             return new T[0];
         }
 
