@@ -106,6 +106,8 @@ public class ScreenTests : TestBase
         var group = panel.GetComponent<CanvasGroup>();
         panel.Hide(true, 1f);
         Assert.False(group.interactable || group.blocksRaycasts);
+        Press("Play1");
+        Assert.Equal(GameManager.GameState.Menu, GM.CurrentGameState);
         Frames(45);
         Assert.True(group.alpha > 0f);
         Frames(15);

@@ -101,14 +101,13 @@ namespace UnityEngine
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
-        public T GetComponentInParent<T>()
+        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
+
+        public T[] GetComponentsInParent<T>()
         {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
+            var found = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent) found.AddRange(t.GetComponents<T>());
+            return found.ToArray();
         }
     }
 

@@ -30,9 +30,10 @@ namespace UnityEngine.UI
         public bool interactable = true;
         public UnityEvent onClick = new UnityEvent();
 
+        /// <summary>Goes through only when every CanvasGroup on its object and above is interactable too.</summary>
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (interactable) onClick.Invoke();
+            if (interactable && GetComponentsInParent<CanvasGroup>().All(g => g.interactable)) onClick.Invoke();
         }
     }
 }
