@@ -269,11 +269,23 @@ public static class Scenes
         return (T)option;
     }
 
-    /// <summary>One line of what the screen shows.</summary>
+    // What a CanvasGroup shows of a part: its alpha times every alpha above it.
+    static float Alpha(Component c) => c.GetComponentsInParent<CanvasGroup>().Aggregate(1f, (a, g) => a * g.alpha);
+
+    /// <summary>One line of what the screen shows and plays.</summary>
     public static string Describe()
     {
         var gm = GameManager.Instance;
         var parts = new List<string> { SceneManager.GetActiveScene().name, gm.CurrentGameState.ToString() };
+        foreach (var panel in Object.FindObjectsOfType<UIMainMenu>().SelectMany(m => m.panels.Values).Where(p => Alpha(p) == 1f))
+        {
+            var labels = Object.FindObjectsOfType<TextMeshProUGUI>().Where(l => l.transform.parent == panel.transform && l.text != "").Select(l => l.text).ToList();
+            parts.Add(panel.gameObject.name + (labels.Count > 0 ? ": " + string.Join(", ", labels) : ""));
+        }
+        AudioSource music = BGMManager.Instance.GetComponent<AudioSource>();
+        if (music.clip != null)
+            parts.Add("playing " + music.clip.name + (music.pitch != 1f ? $" pitch {music.pitch:0.##}" : "") + (music.volume != 1f ? $" volume {music.volume:0.##}" : ""));
+        if (gm.masterMixer.GetFloat("MasterAttenuation", out float db)) parts.Add($"master {db:0.#} dB");
         if (UIEctoBank.Instance) parts.Add(UIEctoBank.Instance.text.text);
         if (LevelManager.Instance)
         {
@@ -284,6 +296,11 @@ public static class Scenes
             if (balloons.Length > 0) parts.Add("balloons: " + string.Join(" ", balloons.Select(At)));
             var runner = LevelManager.Instance.dialogueRunner;
             if (runner.IsDialogueRunning) parts.Add("dialogue: " + runner.CurrentNodeName);
+            if (Object.FindObjectsOfType<UIDrawer>().Any(d => (bool)typeof(UIDrawer).GetField("isOpen", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d)))
+                parts.Add("drawer open");
+            foreach (var alert in Object.FindObjectsOfType<UISurvivalAlerts>().SelectMany(a => a.alertContents).Where(a => Alpha(a) == 1f)) parts.Add(alert.gameObject.name);
+            Vector3 offset = Object.FindObjectsOfType<CameraFollowMouse>().Single().pivot.transform.localPosition;
+            if (offset != Vector3.zero) parts.Add($"camera offset ({offset.x:0.00},{offset.y:0.00})");
         }
         foreach (var screen in Object.FindObjectsOfType<GameOverScreen>().Where(s => s.animator.parameters.ContainsKey(s.triggerName)))
             parts.Add(screen.triggerType + " screen");
