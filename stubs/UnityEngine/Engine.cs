@@ -22,6 +22,7 @@ namespace UnityEngine
         static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int building;
+        static bool stepping;
         internal static double now;
         internal static Scene activeScene;
 
@@ -33,7 +34,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.tweens.Clear();
             Input.Reset();
             now = 0; Time.time = 0; Time.timeScale = 1f; Time.frameCount = 0;
-            activeScene = default;
+            activeScene = default; stepping = false;
         }
 
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
@@ -66,6 +67,7 @@ namespace UnityEngine
 
         static void Step()
         {
+            stepping = true;
             Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             now += Time.deltaTime;
@@ -111,6 +113,7 @@ namespace UnityEngine
                 DestroyNow(d.obj);
             }
             Input.down.Clear();
+            stepping = false;
         }
 
         // Frame times add up in steps of 1/60, so a wait ends on the frame that reaches it.
@@ -168,6 +171,8 @@ namespace UnityEngine
         static void DestroyNow(Object obj)
         {
             if (!obj) return;
+            // An asset, such as a material, only becomes null.
+            if (!(obj is GameObject || obj is Component)) { obj.destroyed = true; return; }
             if (obj is Component c && !(c is Transform))
             {
                 if (c is MonoBehaviour m && m.awoken) Call(m, "OnDestroy");
@@ -260,6 +265,14 @@ namespace UnityEngine
             foreach (GameObject root in roots.Where(r => !r.kept).ToList()) DestroyNow(root);
             activeScene = new Scene { name = scenes[index].name, buildIndex = index };
             Build(scenes[index].build);
+        }
+
+        // As in Unity, a scene asked for during a frame loads at that frame's end; one asked for
+        // between frames, where the host's input comes, loads at once.
+        internal static void LoadSceneAtFrameEnd(int index)
+        {
+            if (stepping) LoadSceneAsync(index);
+            else LoadScene(index);
         }
 
         internal static AsyncOperation LoadSceneAsync(int index)
@@ -361,8 +374,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static void LoadScene(int sceneBuildIndex) => Engine.LoadScene(sceneBuildIndex);
-        public static void LoadScene(string sceneName) => Engine.LoadScene(Engine.SceneIndex(sceneName));
+        public static void LoadScene(int sceneBuildIndex) => Engine.LoadSceneAtFrameEnd(sceneBuildIndex);
+        public static void LoadScene(string sceneName) => Engine.LoadSceneAtFrameEnd(Engine.SceneIndex(sceneName));
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Engine.LoadSceneAsync(sceneBuildIndex);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadSceneAsync(Engine.SceneIndex(sceneName));
         public static Scene GetActiveScene() => Engine.activeScene;
