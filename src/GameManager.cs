@@ -145,6 +145,8 @@ public class GameManager : MonoBehaviour
 
         if (!fade)
         {
+            // An end screen may have stopped time; the fade path restores it the same way.
+            Time.timeScale = 1f;
             if (levelData != null)
                 SceneManager.LoadScene(levelData.levelSceneName);
             else
@@ -152,27 +154,8 @@ public class GameManager : MonoBehaviour
             
             CurrentLevelData = levelData;
             levelEnded = false;
-
-            if (levelData != null)
-            {
-                // Levels with an intro stay in Loading until TriggerLevelDialogue switches to
-                // Intro.
-                if (string.IsNullOrWhiteSpace(levelData.dialogueIntro))
-                {
-                    CurrentGameState = GameState.Game;
-                }
-            }
-            else
-            {
-                CurrentGameState = GameState.Menu;
-            }
-
-            if (levelData != null && !string.IsNullOrWhiteSpace(levelData.dialogueIntro))
-            {
-                TriggerLevelDialogue(true);
-            }
-                
             overrideVictoryCondition = null;
+            StartCoroutine(_LevelLoadedInternal(levelData));
             return;
         }
 
@@ -197,6 +180,44 @@ public class GameManager : MonoBehaviour
     public void ReloadCurrentLevel(bool fade = true)
     {
         LoadLevel(CurrentLevelData, fade);
+    }
+
+    private IEnumerator _LevelLoadedInternal(LevelData levelData)
+    {
+        // LoadScene finishes at the end of this frame, so the new scene's LevelManager is awake
+        // only on the next one.
+        yield return null;
+
+        if (levelData != null)
+        {
+            if (levelData.victoryCondition != null)
+            {
+                levelData.victoryCondition.Init();
+            }
+
+            foreach (var ghost in levelData.startGhosts)
+            {
+                for (int i = 0; i < ghost.count; i++)
+                {
+                    LevelManager.Instance.SpawnGhost(ghost.entity.ghostPrefab);
+                }
+            }
+
+            // Levels with an intro stay in Loading until TriggerLevelDialogue switches to
+            // Intro.
+            if (string.IsNullOrWhiteSpace(levelData.dialogueIntro))
+            {
+                CurrentGameState = GameState.Game;
+            }
+            else
+            {
+                TriggerLevelDialogue(true);
+            }
+        }
+        else
+        {
+            CurrentGameState = GameState.Menu;
+        }
     }
 
     private IEnumerator _LoadingSceneInternal(LevelData levelData)

@@ -54,16 +54,29 @@ public class GameFlowTests : TestBase
     [Fact]
     public void LoadWithoutFadeReloadAndMainMenu()
     {
-        Start();
-        GM.LoadLevel(Scenes.Levels.levels[0], false);
+        Start(0);
+        // Asked for during a frame: the intro starts on the new scene's runner.
+        GM.onLevelVictory.AddListener(() => GM.LoadLevel(Scenes.Levels.levels[1], false));
+        Input.PressKey(KeyCode.F1);
+        Frames(2);
+        Assert.Equal(Intro, GM.CurrentGameState);
+        Assert.Equal("Intro", LevelManager.Instance.dialogueRunner.CurrentNodeName);
+        Assert.Single(LevelManager.Instance.GhostPawns);
+
+        Time.timeScale = 0f; // as an end screen leaves it
+        GM.LoadLevel(Scenes.Levels.levels[3], false);
         Assert.Equal("Level 1", Scene);
-        Assert.Equal(Game, GM.CurrentGameState);
-        Frames(1);
+        Frames(2);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(5, LevelManager.Instance.GhostPawns.Count);
+        Assert.Equal(Game, GM.CurrentGameState); // the survival condition's three ghosts are there
         var manager = LevelManager.Instance;
         GM.ReloadCurrentLevel(false);
         Assert.True(manager == null);
-        Assert.Same(Scenes.Levels.levels[0], GM.CurrentLevelData);
+        Assert.Same(Scenes.Levels.levels[3], GM.CurrentLevelData);
+        Frames(1);
         GM.LoadMainMenu(false);
+        Frames(1);
         Assert.Equal("Main Menu", Scene);
         Assert.Equal(Menu, GM.CurrentGameState);
         Assert.Null(GM.CurrentLevelData);
@@ -108,7 +121,9 @@ public class GameFlowTests : TestBase
         GM.LoadLevel(Scenes.Levels.levels[3], false);
         GM.overrideVictoryCondition = new VictoryConditionEndless();
         Frames(1);
-        Assert.Equal(Game, GM.CurrentGameState); // five ghosts short, but the override never ends
+        foreach (GhostPawn ghost in LevelManager.Instance.GhostPawns.ToArray()) Object.Destroy(ghost.gameObject);
+        Frames(2);
+        Assert.Equal(Game, GM.CurrentGameState); // three ghosts short, but the override never ends
         Input.PressKey(KeyCode.F1);
         Frames(1);
         Assert.Equal(2, wins);
