@@ -52,7 +52,7 @@ public class UIDrawer : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        var offset = transform.offsetMax;
+        var offset = isHorizontal ? transform.offsetMax : transform.offsetMin;
         if (isHorizontal)
         {
             openSize = transform.offsetMax.x;
@@ -131,7 +131,7 @@ public class UIDrawer : MonoBehaviour
         float startValue = isHorizontal ? container.offsetMax.x : container.offsetMin.y;
         tween = DOTween.To(x =>
         {
-            Vector2 offset = container.offsetMax;
+            Vector2 offset = isHorizontal ? container.offsetMax : container.offsetMin;
             if (isHorizontal)
             {
                 offset.x = Mathf.Lerp(startValue, target, x);

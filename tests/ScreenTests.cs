@@ -96,6 +96,17 @@ public class ScreenTests : TestBase
         Seconds(0.6f);
         Assert.Equal(84f, Size(), 1);
         Assert.Equal(2, opened);
+
+        UIDrawer side = null;
+        Engine.Build(() => side = Scenes.Make("Side", drawer.transform.parent, typeof(Image), typeof(UIDrawer)).GetComponent<UIDrawer>());
+        (side.isHorizontal, side.allowOnlyInGameState) = (false, false);
+        side.container = side.buttonContainer = (RectTransform)side.transform;
+        side.container.offsetMin = new Vector2(20f, 300f);
+        Frames(1);
+        Assert.Equal(new Vector2(20f, 84f), side.container.offsetMin);
+        side.Open();
+        Seconds(0.6f);
+        Assert.Equal(new Vector2(20f, 300f), side.container.offsetMin);
     }
 
     [Fact]
