@@ -7,8 +7,10 @@ public class CutoutMaskUI : MonoBehaviour, IMaterialModifier {
 	
 	public Material GetModifiedMaterial (Material mat)
 	{
-		// A new material copy is made on every call, with stencil set to NotEqual so the masked
-		// area is cut out.
+		// A new material copy replaces the last one on every call, with stencil set to NotEqual so
+		// the masked area is cut out.
+		if (copy != null)
+			Object.Destroy(copy);
 		copy = Object.Instantiate(mat);
 		Object.DontDestroyOnLoad(copy);
 		copy.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);

@@ -36,7 +36,9 @@ public class ScreenFadeManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Resets the fade so a shared profile is not left tinted after this object goes away.
+        // Stops a running fade and resets it so a shared profile is not left tinted after this
+        // object goes away.
+        tween?.Kill();
         if (fadeVolumeComponent != null)
         {
             fadeVolumeComponent.alpha.value = 0;

@@ -24,8 +24,8 @@ public class UIAngelCrosshairDifficultySelector : UISelector<UIAngelCrosshairDif
         if (CurrentSelection.Data == AngelCrosshairDifficulty.Hellish)
         {
             text.color = hellishColor;
-            // Each loop snaps the text back to its local origin so the shake cannot drift.
-            text.transform.DOShakePosition(1, 2, 30, 90, false, false).OnComplete(() => { text.transform.localPosition = Vector2.zero; }).SetLoops(-1);
+            // An endless loop never completes, so killing it snaps the text back to its local origin.
+            text.transform.DOShakePosition(1, 2, 30, 90, false, false).OnKill(() => { text.transform.localPosition = Vector2.zero; }).SetLoops(-1);
         }
         else
         {
