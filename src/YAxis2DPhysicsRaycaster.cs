@@ -7,12 +7,12 @@ using UnityEngine.EventSystems;
 public class YAxis2DPhysicsRaycaster : Physics2DRaycaster{
 	public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList){
 		Ray ray = new Ray();
-		float num = 0f;
+		float distance = 0f;
 		int displayIndex = 0;
-		if(!ComputeRayAndDistance(eventData, ref ray, ref displayIndex, ref num)){
+		if(!ComputeRayAndDistance(eventData, ref ray, ref displayIndex, ref distance)){
 			return;
 		}
-		RaycastHit2D[] rayIntersectionAll = Physics2D.GetRayIntersectionAll(ray, num, base.finalEventMask);
+		RaycastHit2D[] rayIntersectionAll = Physics2D.GetRayIntersectionAll(ray, distance, finalEventMask);
 		if(rayIntersectionAll.Length != 0){
 			// The highest layer number wins; within a layer, the lowest world y wins, so lower
 			// objects are picked first.
@@ -31,8 +31,7 @@ public class YAxis2DPhysicsRaycaster : Physics2DRaycaster{
 			raycastResult.screenPosition = eventData.position;
 			raycastResult.displayIndex = displayIndex;
 			raycastResult.index = resultAppendList.Count;
-			RaycastResult item = raycastResult;
-			resultAppendList.Add(item);
+			resultAppendList.Add(raycastResult);
 		}
 	}
 }
