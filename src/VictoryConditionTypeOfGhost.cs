@@ -16,11 +16,11 @@ public class VictoryConditionTypeOfGhost : VictoryConditionBase{
 	}
 	
 	public override VictoryStatus CheckVictory(){
-		int num = LevelManager.Instance.GhostPawns
+		int ghostCount = LevelManager.Instance.GhostPawns
 			.Where(x => x.Entity.name == ghostEntityName)
 			.Count();
 		
-		if(num < requiredNumberOfGhostType)
+		if(ghostCount < requiredNumberOfGhostType)
 			return VictoryStatus.None;
 		
 		return VictoryStatus.Victory;
