@@ -10,11 +10,11 @@ using UnityEngine;
 /// is time-limited; on other levels it hides and disables itself.
 /// </summary>
 public class UISurvivalAlerts : UIHideableElement{
-	[TooltipAttribute("0: 1min, 1: 30sec, 2: 15 sec")]
+	[Tooltip("0: 1min, 1: 30sec, 2: 15 sec")]
 	public List<UIHideableElement> alertContents = new List<UIHideableElement>();
 	public UIHideableElement background;
 	public float cueDelay = .5f;
-	[TooltipAttribute("0: 1min, 1: 30sec, 2: 15 sec")]
+	[Tooltip("0: 1min, 1: 30sec, 2: 15 sec")]
 	public List<SFXPlayer> cues = new List<SFXPlayer>();
 	public float fromX = 100f;
 	public float toX = -100f;
