@@ -8,7 +8,7 @@ public static class Vector2Utility{
 	/// rotated 90 gives (0,2).
 	/// </summary>
 	public static Vector2 Rotate(Vector2 vec, float angle){
-		var a = (Mathf.Atan2(vec.y, vec.x) * 180 / Mathf.PI + angle) * Mathf.PI / 180;
+		var a = (Mathf.Atan2(vec.y, vec.x) * Mathf.Rad2Deg + angle) * Mathf.Deg2Rad;
 		var res = new Vector2(Mathf.Cos(a), Mathf.Sin(a));
 		return res * vec.magnitude;
 	}
