@@ -36,7 +36,7 @@ public class CameraFollowMouse : MonoBehaviour
     {
         bool forceMouse = false;
         bool mouseAvailable = false;
-        Vector2 pos = (Vector2)Input.mousePosition;
+        Vector2 pos = Input.mousePosition;
 
         if (useGyroscope)
         {
