@@ -21,12 +21,12 @@ public class GameManager : MonoBehaviour
     [System.Serializable]
     public struct OnGameStateChangedEventArgs
     {
-        public GameManager.GameState oldState;
-        public GameManager.GameState newState;
+        public GameState oldState;
+        public GameState newState;
     }
 
     private GameState currentGameState;
-    public GameManager.GameState CurrentGameState
+    public GameState CurrentGameState
     {
         get
         {
