@@ -71,9 +71,9 @@ public class SaveDatas
     {
         try
         {
-            using (StreamWriter sr = new StreamWriter(FilePath))
+            using (StreamWriter sw = new StreamWriter(FilePath))
             {
-                sr.Write(JsonUtility.ToJson(datas));
+                sw.Write(JsonUtility.ToJson(datas));
             }
         }
         catch (Exception ex)
