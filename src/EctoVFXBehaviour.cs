@@ -25,15 +25,15 @@ public class EctoVFXBehaviour : MonoBehaviour
 
 	void Update()
 	{
-		var point = transform.position - oldPos;
-		if (point.normalized == Vector3.zero)
+		var step = transform.position - oldPos;
+		if (step.normalized == Vector3.zero)
 		{
 			return;
 		}
 
 		// Subtracting the step gives a point behind the orb, and AngleBetweenPoints takes position
 		// minus that point, so the angle follows the direction of motion.
-		LookAt(transform.position - point.normalized);
+		LookAt(transform.position - step.normalized);
 		oldPos = transform.position;
 	}
 
