@@ -68,7 +68,7 @@ public class CameraFollowMouse : MonoBehaviour
                 );
                 // Yaw drives x and pitch drives y, clamped to -1..1, e.g. 12.5 degrees with
                 // maxAngleGyro 25 gives 0.5.
-                var v = new Vector2(
+                var tilt = new Vector2(
                     Mathf.Clamp(eulers.y / maxAngleGyro, -1f, +1f),
                     Mathf.Clamp(eulers.x / maxAngleGyro, -1f, +1f)
                 );
@@ -77,21 +77,21 @@ public class CameraFollowMouse : MonoBehaviour
                 var ch = Screen.height/2;
                 // Turns the tilt into a screen pixel position, so the mouse code below handles
                 // both inputs. A zero tilt lands on the screen centre.
-                pos = new Vector2(v.x * cw + cw, v.y * ch + ch);
+                pos = new Vector2(tilt.x * cw + cw, tilt.y * ch + ch);
                 // When the Euler vector, measured against the pending reference and shifted into
                 // -180 to 180, reaches forceResetAngle, the reference eases to the current attitude
                 // over one second.
-                var r = (targetReferenceRotation * deviceAttitude).eulerAngles;
-                if (new Vector3((r.x + 180f) % 360 - 180f, (r.y + 180f) % 360 - 180f, (r.z + 180f) % 360 - 180f).magnitude >= forceResetAngle)
+                var pendingEulers = (targetReferenceRotation * deviceAttitude).eulerAngles;
+                if (new Vector3((pendingEulers.x + 180f) % 360 - 180f, (pendingEulers.y + 180f) % 360 - 180f, (pendingEulers.z + 180f) % 360 - 180f).magnitude >= forceResetAngle)
                 {
                     // The start rotation is captured so the lerp always runs from a fixed value,
                     // not from the one it rewrites each frame.
-                    var s = referenceRotation;
+                    var startRotation = referenceRotation;
                     targetReferenceRotation = Quaternion.Inverse(Input.gyro.attitude);
                     // Completing the old tween first snaps the reference to its previous target
                     // before the new blend starts.
                     resetTween?.Kill(true);
-                    resetTween = DOTween.To(x => referenceRotation = Quaternion.Lerp(s, targetReferenceRotation, x), 0, 1, 1f).OnComplete(() => resetTween = null);
+                    resetTween = DOTween.To(x => referenceRotation = Quaternion.Lerp(startRotation, targetReferenceRotation, x), 0, 1, 1f).OnComplete(() => resetTween = null);
                 }
             }
             
